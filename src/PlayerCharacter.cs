@@ -232,7 +232,7 @@ public class PlayerCharacter : Character
 
 	protected override void OnDisable()
 	{
-		base.OnEnable ();
+		base.OnDisable ();
 		LegacyController.On_ButtonPress -= On_ButtonPress;
 	}
 
