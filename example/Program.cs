@@ -81,7 +81,7 @@ IEnumerable<string> State()
 	foreach (GameObject footballer in scenes.footballers)
 	{
 		PlayerCharacter user = footballer.GetComponent<PlayerCharacter>();
-		yield return footballer.name + ": " + footballer.transform.position + (footballer.activeSelf ? "" : " off") + (user && user.enabled ? ", user" : ", AI")
+		yield return footballer.name + ": " + footballer.transform.position + (footballer.activeSelf ? "" : " off") + (user && user.enabled ? ", user" : ", AI") + ", speed " + footballer.GetComponent<Character>().Stats.runningSpeed.ToString("0.00")
 			+ (ball.CurrentHolder && ball.CurrentHolder.gameObject == footballer ? ", has the ball" : "");
 	}
 }

@@ -10,34 +10,19 @@ public class AiCharacter : Character
 	public float shootDistance = 7f;
 
 	private bool playing;
-	private Transform goal1, goal2;
-
-	protected override void Start()
-	{
-		base.Start();
-
-		if (team == 1)
-		{
-			goal1 = Game.Instance.Goal1Team1;
-			goal2 = Game.Instance.Goal2Team1;
-		}
-		else
-		{
-			goal1 = Game.Instance.Goal1Team2;
-			goal2 = Game.Instance.Goal2Team2;
-		}
-	}
 
 	protected override void OnGamePlayStart()
 	{
 		playing = true;
 	}
 
+	// The middle of the goal its team attacks.
 	private Vector3 GoalCentre
 	{
 		get
 		{
-			return (goal1.position + goal2.position) / 2f;
+			Game game = Game.Instance;
+			return team == 1 ? (game.Goal1Team1.position + game.Goal2Team1.position) / 2f : (game.Goal1Team2.position + game.Goal2Team2.position) / 2f;
 		}
 	}
 

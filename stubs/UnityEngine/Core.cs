@@ -24,7 +24,7 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			((target as Component)?.gameObject ?? (GameObject)target).persistent = true;
+			((GameObject)target).persistent = true;
 		}
 	}
 
@@ -130,7 +130,7 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		bool isEnabled = true;
-		internal bool onEnabled, started;
+		internal bool onEnabled, hasStarted;
 
 		public bool enabled
 		{
@@ -214,16 +214,16 @@ namespace UnityEngine
 			now += Time.deltaTime;
 			Each<Behaviour>(b =>
 			{
-				if (!b.started)
+				if (!b.hasStarted)
 				{
-					b.started = true;
+					b.hasStarted = true;
 					b.Send("Start");
 				}
 			});
 			// A script enabled during this frame waits for its Start on the next one.
-			Each<Behaviour>(b => { if (b.started) b.Send("FixedUpdate"); });
+			Each<Behaviour>(b => { if (b.hasStarted) b.Send("FixedUpdate"); });
 			Each<Rigidbody>(r => r.Step());
-			Each<Behaviour>(b => { if (b.started) b.Send("Update"); });
+			Each<Behaviour>(b => { if (b.hasStarted) b.Send("Update"); });
 			Each<MonoBehaviour>(b => b.RunCoroutines());
 			Input.pressed = null;
 		}
