@@ -26,9 +26,9 @@ public class PhotonView : MonoBehaviour
 	// This client is the master, so the master's views are its own.
 	public bool isMine { get { return owner.IsMasterClient; } }
 
-	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	public void RPC(string methodName, PhotonTargets target)
 	{
 		foreach (Component c in gameObject.components)
-			c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(c, parameters);
+			c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(c, null);
 	}
 }

@@ -9,7 +9,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { World }
 	public enum ForceMode { Acceleration }
 
 	public class Transform : Component
