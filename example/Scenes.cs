@@ -61,8 +61,9 @@ public class Scenes
 		Open();
 	}
 
-	/// <summary>The match: a keeper and two outfield footballers a team; the user plays team 1's number 1.</summary>
-	public void BuildGame()
+	/// <summary>The match: a keeper and two outfield footballers a team; the user plays team 1's number 1.
+	/// Without open, the objects wait for Open, so that inspector values can still be changed.</summary>
+	public void BuildGame(bool open = true)
 	{
 		Engine.Clear(true);
 		scene = "game";
@@ -91,7 +92,10 @@ public class Scenes
 				Footballer(team, number);
 			}
 		}
-		Open();
+		if (open)
+		{
+			Open();
+		}
 	}
 
 	/// <summary>Loads the scene that SceneManager was asked for: only the match is in this code.</summary>
@@ -181,7 +185,7 @@ public class Scenes
 		return go;
 	}
 
-	void Open()
+	public void Open()
 	{
 		foreach (GameObject go in opening)
 		{

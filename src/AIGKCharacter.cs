@@ -325,7 +325,7 @@ public class AIGKCharacter : Character
 
 		foreach (Character teamMate in teamMates)
 		{
-			if (Vector3.Distance(mTransform.position, closestTeamMate.transform.position) > Vector3.Distance(mTransform.position, teamMate.transform.position) && teamMate.enabled && teamMate.gameObject.activeInHierarchy)
+			if ((Vector3.Distance(mTransform.position, closestTeamMate.transform.position) > Vector3.Distance(mTransform.position, teamMate.transform.position) || !closestTeamMate.enabled || !closestTeamMate.gameObject.activeInHierarchy) && teamMate.enabled && teamMate.gameObject.activeInHierarchy)
 			{
 				closestTeamMate = teamMate;
 			}

@@ -140,6 +140,29 @@ public abstract class Character : MonoBehaviour
 
 	protected virtual void Awake()
 	{
+		// Online, the team comes from who owns the view: the master client's players are team 1
+		// and the other client's are team 2, overriding the inspector value.
+		// It is settled in Awake, so that every team is known before any Start lists the mates.
+		if (!PhotonNetwork.offlineMode) 
+		{
+			if (view != null && view.isMine && PhotonNetwork.isMasterClient) 
+			{
+				team = 1;
+			}
+			if (view != null && view.isMine && !PhotonNetwork.isMasterClient) 
+			{
+				team = 2;
+			}
+			if (view != null && !view.isMine && view.owner.IsMasterClient) 
+			{
+				team = 1;
+			}
+			if (view != null && !view.isMine && !view.owner.IsMasterClient) 
+			{
+				team = 2;
+			}
+		}
+
 		moraleManager = GetComponent<MoraleManager>();
 
 		animator = gameObject.GetComponentInChildren<Animator>();
@@ -169,30 +192,8 @@ public abstract class Character : MonoBehaviour
 
 	protected virtual void Start()
 	{
-		// Online, the team comes from who owns the view: the master client's players are team 1
-		// and the other client's are team 2, overriding the inspector value.
-		if (!PhotonNetwork.offlineMode) 
-		{
-			if (view != null && view.isMine && PhotonNetwork.isMasterClient) 
-			{
-				team = 1;
-			}
-			if (view != null && view.isMine && !PhotonNetwork.isMasterClient) 
-			{
-				team = 2;
-			}
-			if (view != null && !view.isMine && view.owner.IsMasterClient) 
-			{
-				team = 1;
-			}
-			if (view != null && !view.isMine && !view.owner.IsMasterClient) 
-			{
-				team = 2;
-			}
-		}
-
 		// Stats and skills are taken only after the team is known, so this must stay after the
-		// network team assignment.
+		// network team assignment in Awake.
 		if (team == 1)
 		{
 			baseStats = Data.Instance.PlayerTeam.stats;
@@ -447,6 +448,11 @@ public abstract class Character : MonoBehaviour
 		}
 			
 		Character passTo = GetClosestTeamMateToBall();
+		// With no outfield mate, as in 2v2, there is no one to pass to and the ball is kept.
+		if (passTo == null)
+		{
+			return;
+		}
 
 		// Aims slightly ahead of the receiver along its movement direction.
 		Vector3 passDir = passTo.transform.position + passTo.mRigidbody.velocity.normalized - mTransform.position;
@@ -608,8 +614,8 @@ public abstract class Character : MonoBehaviour
 	#endregion
 
 	/// <summary>
-	/// Returns null if there are no teammates. The first entry is taken even when disabled; later
-	/// ones replace it only if enabled and nearer the ball.
+	/// Returns null if there are no teammates. The first entry is taken until an enabled one is
+	/// found; later ones replace it only if enabled and nearer the ball.
 	/// </summary>
 	protected Character GetClosestTeamMateToBall()
 	{
@@ -621,7 +627,7 @@ public abstract class Character : MonoBehaviour
 				passTo = c;
 				continue;
 			}
-			if (Vector3.Distance (passTo.transform.position, ball.position) > Vector3.Distance (c.transform.position, ball.position))
+			if (Vector3.Distance (passTo.transform.position, ball.position) > Vector3.Distance (c.transform.position, ball.position) || !passTo.enabled)
 			{
 				if (c.enabled == true)
 				{

@@ -76,6 +76,11 @@ public class PlayerCharacter : Character
     {
         base.Update();
         PassMarker();
+
+		if (Input.GetKeyDown (KeyCode.Space)) 
+		{
+			On_ButtonPress ("Pass");
+		}
     }
 
 	private void PassMarker()
@@ -111,11 +116,6 @@ public class PlayerCharacter : Character
 	#region OVERRIDEN CHARACTER METHODS
 	protected override void FixedUpdate()
 	{
-		if (Input.GetKeyDown (KeyCode.Space)) 
-		{
-			On_ButtonPress ("Pass");
-		}
-
 		// Held still until the whistle or game start; a goal makes it idle again.
 		if (idle) 
 		{

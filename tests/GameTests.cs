@@ -136,6 +136,20 @@ public class GameTests
 		Assert.False(mate.enabled);
 		Assert.False(user.enabled);
 		Assert.True(user.GetComponent<AiCharacter>().enabled);
+		Assert.DoesNotContain(user, Game.Instance.players);
+
+		// In 2v2 there is no mate: the pass is dropped, the kick ends and the user keeps the ball.
+		Menu();
+		GameHelper.Set2v2(1);
+		scenes.BuildGame();
+		Engine.Frame();
+		user = Get<PlayerCharacter>("Team1Player1");
+		Get<AiCharacter>("Team2Player1").transform.position = new Vector3(0f, 0f, 40f);
+		Give(user);
+		scenes.buttons.ButtonPress("Pass");
+		Engine.Run(1f);
+		Assert.True(user.HasBall);
+		Assert.Equal(0f, user.GetComponent<Animator>().GetFloat("kick"));
 	}
 
 	[Fact]
@@ -260,11 +274,20 @@ public class GameTests
 	{
 		Menu();
 		PhotonNetwork.offlineMode = offline;
-		scenes.BuildGame();
+		scenes.BuildGame(false);
 		AiCharacter rival = Get<AiCharacter>("Team2Player1");
 		rival.team = 1;
+		scenes.Open();
 		Engine.Frame();
 		Assert.Equal(team, rival.team);
+
+		// The user's mates follow the settled teams: online the pass goes to number 2, offline to the nearer rival.
+		PlayerCharacter user = Get<PlayerCharacter>("Team1Player1");
+		rival.transform.position = new Vector3(-1f, 0f, 3f);
+		Give(user);
+		scenes.buttons.ButtonPress("Pass");
+		Engine.Run(0.5f);
+		Assert.Equal(!offline, Get<PlayerCharacter>("Team1Player2").enabled);
 	}
 
 	[Fact]
