@@ -36,7 +36,7 @@ public class AIGKCharacter : Character
 		base.Awake();
 
 		// The catch radius grows 0.05 per defending skill point, so skill 4 adds 0.2.
-		ballCollider.radius += radiusPerDefenseSkillPoint * (float)skills.defendingSkill;
+		ballCollider.radius += radiusPerDefenseSkillPoint * skills.defendingSkill;
 	}
 
 	protected override void Start()

@@ -32,12 +32,11 @@ public class GameHelper : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only true when the stored mode equals 1, the position of Tournament in
-    /// GameModeScript.GameMode.
+    /// Only true when the stored mode is Tournament's position in GameModeScript.GameMode.
     /// </summary>
     public static bool IsTournament()
     {
-        return PlayerPrefs.GetInt("mode") == 1;
+        return PlayerPrefs.GetInt("mode") == (int)GameModeScript.GameMode.Tournament;
     }
 
     public static void SetGameMode(GameModeScript.GameMode mode)
